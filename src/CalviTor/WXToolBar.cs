@@ -103,6 +103,12 @@ namespace CalviTor {
             base.WndProc(ref m);
         }
 
+        protected override void OnResize(EventArgs e) {
+            base.OnResize(e);
+            // Mono's toolbar lays its buttons out anew on a resize and does not paint.
+            ReLayoutButtons();
+        }
+
         private struct ButtonLengthPair {
 
             public int button;

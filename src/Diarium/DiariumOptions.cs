@@ -6,7 +6,7 @@ namespace Diarium
 	using Microsoft.Win32;
 	using System.Runtime.Serialization;
 	using System.Runtime.Serialization.Formatters.Binary;
-	using CalviTor.Win32API;
+	using static CalviTor.Win32API;
 	using System.Security.Cryptography;
 
 	[Serializable]

@@ -89,7 +89,7 @@ namespace Diarium
                 {
                     foreach (TaskInfo task in dayItem.Tasks)
                     {
-                        if (task.Reoccurrence != TaskInfo.ReoccurState.None)
+                        if (task.Reoccurrence != Reoccurrence.None)
                             reoccurTasks.Add(task);
                     }
                 }

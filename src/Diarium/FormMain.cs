@@ -1,0 +1,248 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using CalviTor;
+
+namespace Diarium
+{
+	/// <summary>
+	/// The main window: the month calendar and the editor of the selected day.
+	/// </summary>
+	public class FormMain : System.Windows.Forms.Form
+	{
+		/// <summary>
+		/// The running main window
+		/// </summary>
+		public static FormMain mainForm;
+
+		private System.Windows.Forms.MainMenu mainMenu;
+		private System.Windows.Forms.MenuItem menuItemEdit;
+		internal System.Windows.Forms.MenuItem menuItemCut;
+		internal System.Windows.Forms.MenuItem menuItemCopy;
+		private System.Windows.Forms.MenuItem menuItemPaste;
+		private System.Windows.Forms.Panel panelLeft;
+		internal CalviTor.WXCalendar calendar;
+		internal Diarium.EditorViewWithToolbar editorView;
+		private System.Windows.Forms.ImageList imageListSmallPic;
+		private System.ComponentModel.IContainer components;
+
+		public FormMain()
+		{
+			mainForm = this;
+
+			InitializeComponent();
+
+			ShowDay(calendar.SelectedDate);
+			UpdateUIItems(this, null);
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormMain));
+			this.mainMenu = new System.Windows.Forms.MainMenu();
+			this.menuItemEdit = new System.Windows.Forms.MenuItem();
+			this.menuItemCut = new System.Windows.Forms.MenuItem();
+			this.menuItemCopy = new System.Windows.Forms.MenuItem();
+			this.menuItemPaste = new System.Windows.Forms.MenuItem();
+			this.panelLeft = new System.Windows.Forms.Panel();
+			this.calendar = new CalviTor.WXCalendar();
+			this.editorView = new Diarium.EditorViewWithToolbar();
+			this.imageListSmallPic = new System.Windows.Forms.ImageList(this.components);
+			this.panelLeft.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// mainMenu
+			// 
+			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					 this.menuItemEdit});
+			// 
+			// menuItemEdit
+			// 
+			this.menuItemEdit.Index = 0;
+			this.menuItemEdit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						 this.menuItemCut,
+																						 this.menuItemCopy,
+																						 this.menuItemPaste});
+			this.menuItemEdit.Text = "&Edit";
+			// 
+			// menuItemCut
+			// 
+			this.menuItemCut.Index = 0;
+			this.menuItemCut.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+			this.menuItemCut.Text = "Cu&t";
+			this.menuItemCut.Click += new System.EventHandler(this.menuItemCut_Click);
+			// 
+			// menuItemCopy
+			// 
+			this.menuItemCopy.Index = 1;
+			this.menuItemCopy.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
+			this.menuItemCopy.Text = "&Copy";
+			this.menuItemCopy.Click += new System.EventHandler(this.menuItemCopy_Click);
+			// 
+			// menuItemPaste
+			// 
+			this.menuItemPaste.Index = 2;
+			this.menuItemPaste.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
+			this.menuItemPaste.Text = "&Paste";
+			this.menuItemPaste.Click += new System.EventHandler(this.menuItemPaste_Click);
+			// 
+			// panelLeft
+			// 
+			this.panelLeft.Controls.AddRange(new System.Windows.Forms.Control[] {
+																					this.calendar});
+			this.panelLeft.Dock = System.Windows.Forms.DockStyle.Left;
+			this.panelLeft.Name = "panelLeft";
+			this.panelLeft.Size = new System.Drawing.Size(210, 460);
+			this.panelLeft.TabIndex = 1;
+			// 
+			// calendar
+			// 
+			this.calendar.Dock = System.Windows.Forms.DockStyle.Top;
+			this.calendar.Name = "calendar";
+			this.calendar.Size = new System.Drawing.Size(210, 190);
+			this.calendar.TabIndex = 0;
+			this.calendar.OnSelectedDateChangeHandler += new CalviTor.WXCalendar.SelectedDateChangeEventHandler(this.calendar_OnSelectedDateChange);
+			// 
+			// editorView
+			// 
+			this.editorView.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.editorView.Location = new System.Drawing.Point(210, 0);
+			this.editorView.Name = "editorView";
+			this.editorView.Size = new System.Drawing.Size(490, 460);
+			this.editorView.TabIndex = 0;
+			// 
+			// imageListSmallPic
+			// 
+			this.imageListSmallPic.ImageSize = new System.Drawing.Size(16, 16);
+			this.imageListSmallPic.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageListSmallPic.ImageStream")));
+			this.imageListSmallPic.TransparentColor = System.Drawing.Color.Transparent;
+			// 
+			// FormMain
+			// 
+			this.ClientSize = new System.Drawing.Size(700, 460);
+			this.Controls.AddRange(new System.Windows.Forms.Control[] {
+																		  this.editorView,
+																		  this.panelLeft});
+			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+			this.Menu = this.mainMenu;
+			this.Name = "FormMain";
+			this.Text = "Untitled";
+			this.panelLeft.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new FormMain());
+		}
+
+		/// <summary>
+		/// The small pictures that the editor's "Select Icon" popup offers
+		/// </summary>
+		public ImageList ImageListSmallPic
+		{
+			get { return imageListSmallPic; }
+		}
+
+		/// <summary>
+		/// Enables the menu items that depend on the editor's selection
+		/// </summary>
+		public void UpdateUIItems(object sender, EventArgs e)
+		{
+			bool selected = editorView.TextBox.SelectionLength > 0;
+			menuItemCut.Enabled = selected;
+			menuItemCopy.Enabled = selected;
+		}
+
+		/// <summary>
+		/// Keeps the editor's text in the day's DailyItem; a day left with no text and nothing
+		/// else is removed from the journal.
+		/// </summary>
+		private void KeepDay(DateTime day)
+		{
+			Journal journal = DiariumData.Journal;
+			DailyItem item = journal[day];
+			bool empty = editorView.TextBox.TextLength == 0;
+
+			if (item == null)
+			{
+				if (empty)
+					return;
+				item = new DailyItem();
+				journal[day] = item;
+			}
+
+			item.Content = new MemoryStream();
+			editorView.TextBox.SaveFile(item.Content, RichTextBoxStreamType.RichText);
+
+			if (empty && item.DateMarkShape == DateMarkShape.None && !item.Important
+				&& item.Tasks == null && item.Attachments == null)
+			{
+				journal.Remove(day);
+			}
+		}
+
+		/// <summary>
+		/// Shows the day's text in the editor
+		/// </summary>
+		private void ShowDay(DateTime day)
+		{
+			DailyItem item = DiariumData.Journal[day];
+			if (item != null && item.Content != null)
+			{
+				item.Content.Seek(0, SeekOrigin.Begin);
+				editorView.TextBox.LoadFile(item.Content, RichTextBoxStreamType.RichText);
+			}
+			else
+			{
+				editorView.TextBox.Clear();
+			}
+		}
+
+		private void calendar_OnSelectedDateChange(object sender, WXCalendar.SelectDateChangeEventArgs e)
+		{
+			KeepDay(e.oldDate);
+			ShowDay(e.newDate);
+		}
+
+		private void menuItemCut_Click(object sender, System.EventArgs e)
+		{
+			editorView.TextBox.Cut();
+		}
+
+		private void menuItemCopy_Click(object sender, System.EventArgs e)
+		{
+			editorView.TextBox.Copy();
+		}
+
+		private void menuItemPaste_Click(object sender, System.EventArgs e)
+		{
+			editorView.TextBox.Paste();
+		}
+	}
+}
