@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using CalviTor;
 
@@ -17,6 +18,12 @@ namespace Diarium
 		public static FormMain mainForm;
 
 		private System.Windows.Forms.MainMenu mainMenu;
+		private System.Windows.Forms.MenuItem menuItemFile;
+		private System.Windows.Forms.MenuItem menuItemOpen;
+		private System.Windows.Forms.MenuItem menuItemSave;
+		private System.Windows.Forms.MenuItem menuItemSaveAs;
+		private System.Windows.Forms.MenuItem menuItemFileSep;
+		private System.Windows.Forms.MenuItem menuItemExit;
 		private System.Windows.Forms.MenuItem menuItemEdit;
 		internal System.Windows.Forms.MenuItem menuItemCut;
 		internal System.Windows.Forms.MenuItem menuItemCopy;
@@ -27,6 +34,11 @@ namespace Diarium
 		private System.Windows.Forms.ImageList imageListSmallPic;
 		private System.ComponentModel.IContainer components;
 
+		/// <summary>
+		/// The file the journal was opened from or saved to; null until then
+		/// </summary>
+		private string dataFileName = null;
+
 		public FormMain()
 		{
 			mainForm = this;
@@ -35,6 +47,10 @@ namespace Diarium
 
 			ShowDay(calendar.SelectedDate);
 			UpdateUIItems(this, null);
+
+			DiariumOptions options = DiariumData.Options;
+			if (options.AutoLoadDataFile && File.Exists(options.AutoLoadDataFileName))
+				OpenJournal(options.AutoLoadDataFileName);
 		}
 
 		/// <summary>
@@ -62,6 +78,12 @@ namespace Diarium
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormMain));
 			this.mainMenu = new System.Windows.Forms.MainMenu();
+			this.menuItemFile = new System.Windows.Forms.MenuItem();
+			this.menuItemOpen = new System.Windows.Forms.MenuItem();
+			this.menuItemSave = new System.Windows.Forms.MenuItem();
+			this.menuItemSaveAs = new System.Windows.Forms.MenuItem();
+			this.menuItemFileSep = new System.Windows.Forms.MenuItem();
+			this.menuItemExit = new System.Windows.Forms.MenuItem();
 			this.menuItemEdit = new System.Windows.Forms.MenuItem();
 			this.menuItemCut = new System.Windows.Forms.MenuItem();
 			this.menuItemCopy = new System.Windows.Forms.MenuItem();
@@ -76,11 +98,54 @@ namespace Diarium
 			// mainMenu
 			// 
 			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					 this.menuItemFile,
 																					 this.menuItemEdit});
+			// 
+			// menuItemFile
+			// 
+			this.menuItemFile.Index = 0;
+			this.menuItemFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						 this.menuItemOpen,
+																						 this.menuItemSave,
+																						 this.menuItemSaveAs,
+																						 this.menuItemFileSep,
+																						 this.menuItemExit});
+			this.menuItemFile.Text = "&File";
+			// 
+			// menuItemOpen
+			// 
+			this.menuItemOpen.Index = 0;
+			this.menuItemOpen.Shortcut = System.Windows.Forms.Shortcut.CtrlO;
+			this.menuItemOpen.Text = "&Open...";
+			this.menuItemOpen.Click += new System.EventHandler(this.menuItemOpen_Click);
+			// 
+			// menuItemSave
+			// 
+			this.menuItemSave.Index = 1;
+			this.menuItemSave.Shortcut = System.Windows.Forms.Shortcut.CtrlS;
+			this.menuItemSave.Text = "&Save";
+			this.menuItemSave.Click += new System.EventHandler(this.menuItemSave_Click);
+			// 
+			// menuItemSaveAs
+			// 
+			this.menuItemSaveAs.Index = 2;
+			this.menuItemSaveAs.Text = "Save &As...";
+			this.menuItemSaveAs.Click += new System.EventHandler(this.menuItemSaveAs_Click);
+			// 
+			// menuItemFileSep
+			// 
+			this.menuItemFileSep.Index = 3;
+			this.menuItemFileSep.Text = "-";
+			// 
+			// menuItemExit
+			// 
+			this.menuItemExit.Index = 4;
+			this.menuItemExit.Text = "E&xit";
+			this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
 			// 
 			// menuItemEdit
 			// 
-			this.menuItemEdit.Index = 0;
+			this.menuItemEdit.Index = 1;
 			this.menuItemEdit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																						 this.menuItemCut,
 																						 this.menuItemCopy,
@@ -149,6 +214,7 @@ namespace Diarium
 			this.Menu = this.mainMenu;
 			this.Name = "FormMain";
 			this.Text = "Untitled";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.FormMain_Closing);
 			this.panelLeft.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -228,6 +294,115 @@ namespace Diarium
 		{
 			KeepDay(e.oldDate);
 			ShowDay(e.newDate);
+		}
+
+		/// <summary>
+		/// Reads a journal file and shows the selected day from it; a file that can't be read
+		/// is reported and the journal in memory stays.
+		/// </summary>
+		internal bool OpenJournal(string path)
+		{
+			Journal journal;
+			try
+			{
+				using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+				{
+					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new DataSNBinder();
+					journal = (Journal)formatter.Deserialize(stream);
+				}
+			}
+			catch (Exception e)
+			{
+				Util.ShowError("Can't open " + path + ": " + e.Message);
+				return false;
+			}
+
+			DiariumData.Journal = journal;
+			SetDataFileName(path);
+			ShowDay(calendar.SelectedDate);
+			return true;
+		}
+
+		/// <summary>
+		/// Writes the journal to a temporary file first, and only then puts it in place of the
+		/// old one, so a failed write leaves the old file whole.
+		/// </summary>
+		internal bool SaveJournal(string path)
+		{
+			KeepDay(calendar.SelectedDate);
+
+			string tempPath = Util.GenerateTempFileName(path);
+			try
+			{
+				using (FileStream stream = new FileStream(tempPath, FileMode.Create))
+				{
+					new BinaryFormatter().Serialize(stream, DiariumData.Journal);
+				}
+				if (File.Exists(path))
+					File.Delete(path);
+				File.Move(tempPath, path);
+			}
+			catch (Exception e)
+			{
+				File.Delete(tempPath);
+				Util.ShowError("Can't save " + path + ": " + e.Message);
+				return false;
+			}
+
+			SetDataFileName(path);
+			return true;
+		}
+
+		/// <summary>
+		/// The journal's file is shown in the title and opened at the next start
+		/// </summary>
+		private void SetDataFileName(string path)
+		{
+			dataFileName = path;
+			Text = Path.GetFileName(path);
+
+			DiariumOptions options = DiariumData.Options;
+			options.AutoLoadDataFileName = path;
+			options.AutoLoadDataFile = true;
+			DiariumData.Options = options;
+		}
+
+		private void menuItemOpen_Click(object sender, System.EventArgs e)
+		{
+			OpenFileDialog dialog = new OpenFileDialog();
+			dialog.Filter = JournalFilter;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				OpenJournal(dialog.FileName);
+		}
+
+		private void menuItemSave_Click(object sender, System.EventArgs e)
+		{
+			if (dataFileName == null)
+				menuItemSaveAs_Click(sender, e);
+			else
+				SaveJournal(dataFileName);
+		}
+
+		private void menuItemSaveAs_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog dialog = new SaveFileDialog();
+			dialog.Filter = JournalFilter;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+				SaveJournal(dialog.FileName);
+		}
+
+		private const string JournalFilter = "Journal files (*.dat)|*.dat|All files (*.*)|*.*";
+
+		private void menuItemExit_Click(object sender, System.EventArgs e)
+		{
+			Close();
+		}
+
+		private void FormMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (dataFileName != null)
+				SaveJournal(dataFileName);
 		}
 
 		private void menuItemCut_Click(object sender, System.EventArgs e)

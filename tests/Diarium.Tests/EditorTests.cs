@@ -11,8 +11,7 @@ namespace Diarium.Tests
         [Fact]
         public void DaySwitchKeepsEachDaysText()
         {
-            DiariumData.Journal = new Journal();
-            using (FormMain form = new FormMain())
+            using (FormMain form = WinFormsTest.NewMainWindow())
             {
                 RichTextBox box = form.editorView.TextBox;
                 DateTime first = form.calendar.SelectedDate;
@@ -36,7 +35,7 @@ namespace Diarium.Tests
         [Fact]
         public void EditMenuFollowsSelection()
         {
-            using (FormMain form = new FormMain())
+            using (FormMain form = WinFormsTest.NewMainWindow())
             {
                 form.Show();
                 RichTextBox box = form.editorView.TextBox;

@@ -19,6 +19,50 @@ namespace Diarium.Tests
         }
 
         /// <summary>
+        /// A main window over a new journal, which opens no file at its start
+        /// </summary>
+        public static FormMain NewMainWindow()
+        {
+            DiariumData.Journal = new Journal();
+            DiariumData.Options.AutoLoadDataFile = false;
+            return new FormMain();
+        }
+
+        /// <summary>
+        /// Runs the action and closes the first message box it shows; gives the box's caption,
+        /// or null when none was shown
+        /// </summary>
+        public static string CloseMessageBox(Action action)
+        {
+            string caption = null;
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.Modal)
+                    {
+                        caption = form.Text;
+                        timer.Stop();
+                        form.Close();
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+            }
+            return caption;
+        }
+
+        /// <summary>
         /// Calls a protected event method, as the window's own message would
         /// </summary>
         public static void Raise(object target, string method, EventArgs e)
