@@ -103,6 +103,16 @@ namespace CalviTor {
             base.WndProc(ref m);
         }
 
+        protected override void SetVisibleCore(bool value) {
+            // Mono puts a child's window into its parent's only when the parent is shown with the
+            // child visible, so the handle CollectControls made early would stay outside: a new
+            // handle is made inside before the toolbar shows.
+            if (value && !Visible && IsHandleCreated) {
+                RecreateHandle();
+            }
+            base.SetVisibleCore(value);
+        }
+
         protected override void OnResize(EventArgs e) {
             base.OnResize(e);
             // Mono's toolbar lays its buttons out anew on a resize and does not paint.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -25,6 +26,9 @@ namespace Diarium
 		private System.Windows.Forms.MenuItem menuItemFileSep;
 		private System.Windows.Forms.MenuItem menuItemExit;
 		private System.Windows.Forms.MenuItem menuItemEdit;
+		internal System.Windows.Forms.MenuItem menuItemNotes;
+		private System.Windows.Forms.MenuItem menuItemNewNote;
+		private System.Windows.Forms.MenuItem menuItemNotesSep;
 		internal System.Windows.Forms.MenuItem menuItemCut;
 		internal System.Windows.Forms.MenuItem menuItemCopy;
 		private System.Windows.Forms.MenuItem menuItemPaste;
@@ -38,6 +42,11 @@ namespace Diarium
 		/// The file the journal was opened from or saved to; null until then
 		/// </summary>
 		private string dataFileName = null;
+
+		/// <summary>
+		/// The open note windows
+		/// </summary>
+		internal ArrayList noteForms = new ArrayList();
 
 		public FormMain()
 		{
@@ -85,6 +94,9 @@ namespace Diarium
 			this.menuItemFileSep = new System.Windows.Forms.MenuItem();
 			this.menuItemExit = new System.Windows.Forms.MenuItem();
 			this.menuItemEdit = new System.Windows.Forms.MenuItem();
+			this.menuItemNotes = new System.Windows.Forms.MenuItem();
+			this.menuItemNewNote = new System.Windows.Forms.MenuItem();
+			this.menuItemNotesSep = new System.Windows.Forms.MenuItem();
 			this.menuItemCut = new System.Windows.Forms.MenuItem();
 			this.menuItemCopy = new System.Windows.Forms.MenuItem();
 			this.menuItemPaste = new System.Windows.Forms.MenuItem();
@@ -99,7 +111,8 @@ namespace Diarium
 			// 
 			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					 this.menuItemFile,
-																					 this.menuItemEdit});
+																					 this.menuItemEdit,
+																					 this.menuItemNotes});
 			// 
 			// menuItemFile
 			// 
@@ -173,6 +186,27 @@ namespace Diarium
 			this.menuItemPaste.Text = "&Paste";
 			this.menuItemPaste.Click += new System.EventHandler(this.menuItemPaste_Click);
 			// 
+			// menuItemNotes
+			// 
+			this.menuItemNotes.Index = 2;
+			this.menuItemNotes.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						  this.menuItemNewNote,
+																						  this.menuItemNotesSep});
+			this.menuItemNotes.Text = "&Notes";
+			this.menuItemNotes.Popup += new System.EventHandler(this.menuItemNotes_Popup);
+			// 
+			// menuItemNewNote
+			// 
+			this.menuItemNewNote.Index = 0;
+			this.menuItemNewNote.Shortcut = System.Windows.Forms.Shortcut.CtrlN;
+			this.menuItemNewNote.Text = "&New Note";
+			this.menuItemNewNote.Click += new System.EventHandler(this.menuItemNewNote_Click);
+			// 
+			// menuItemNotesSep
+			// 
+			this.menuItemNotesSep.Index = 1;
+			this.menuItemNotesSep.Text = "-";
+			// 
 			// panelLeft
 			// 
 			this.panelLeft.Controls.AddRange(new System.Windows.Forms.Control[] {
@@ -224,6 +258,9 @@ namespace Diarium
 		[STAThread]
 		static void Main() 
 		{
+			// Mono would widen the windows laid out for a 5 by 13 font to its own font, and a note
+			// would keep growing each time it is opened; they keep the sizes they were laid out with.
+			Environment.SetEnvironmentVariable("MONO_MWF_SCALING", "disable");
 			Application.Run(new FormMain());
 		}
 
@@ -321,6 +358,15 @@ namespace Diarium
 			DiariumData.Journal = journal;
 			SetDataFileName(path);
 			ShowDay(calendar.SelectedDate);
+
+			if (DiariumData.Options.RestoreLastOpenedNotes)
+			{
+				foreach (NoteItem item in journal.NoteList)
+				{
+					if (item.opened)
+						ShowNote(item, false);
+				}
+			}
 			return true;
 		}
 
@@ -331,6 +377,8 @@ namespace Diarium
 		internal bool SaveJournal(string path)
 		{
 			KeepDay(calendar.SelectedDate);
+			foreach (FormNote note in noteForms)
+				note.Flush();
 
 			string tempPath = Util.GenerateTempFileName(path);
 			try
@@ -403,6 +451,58 @@ namespace Diarium
 		{
 			if (dataFileName != null)
 				SaveJournal(dataFileName);
+		}
+
+		private void ShowNote(NoteItem item, bool newItem)
+		{
+			FormNote note = new FormNote(item, newItem);
+			note.Closed += new EventHandler(this.note_Closed);
+			noteForms.Add(note);
+			note.Show();
+		}
+
+		private void note_Closed(object sender, EventArgs e)
+		{
+			noteForms.Remove(sender);
+		}
+
+		private void menuItemNewNote_Click(object sender, System.EventArgs e)
+		{
+			NoteItem item = new NoteItem();
+			DiariumData.Journal.NoteList.Add(item);
+			ShowNote(item, true);
+		}
+
+		/// <summary>
+		/// Lists the journal's notes below New Note, by their subjects
+		/// </summary>
+		private void menuItemNotes_Popup(object sender, System.EventArgs e)
+		{
+			while (menuItemNotes.MenuItems.Count > 2)
+				menuItemNotes.MenuItems.RemoveAt(2);
+
+			foreach (NoteItem item in DiariumData.Journal.NoteList)
+			{
+				NoteItem note = item;
+				menuItemNotes.MenuItems.Add(item.subject, delegate { OpenNote(note); });
+			}
+		}
+
+		/// <summary>
+		/// Brings an open note's window to the front, or shows a closed note
+		/// </summary>
+		private void OpenNote(NoteItem item)
+		{
+			foreach (FormNote note in noteForms)
+			{
+				if (note.NoteItem == item)
+				{
+					note.Activate();
+					note.BringToFront();
+					return;
+				}
+			}
+			ShowNote(item, false);
 		}
 
 		private void menuItemCut_Click(object sender, System.EventArgs e)

@@ -33,18 +33,26 @@ namespace Diarium.Tests
                 form.editorView.TextBox.Text = "first day";
                 form.calendar.SelectedDate = second;
                 form.editorView.TextBox.Text = "second day";
+                form.menuItemNotes.MenuItems[0].PerformClick();
+                FormNote note = (FormNote)form.noteForms[0];
+                WinFormsTest.Find<System.Windows.Forms.RichTextBox>(note).Text = "open note";
                 Assert.True(form.SaveJournal(path));
+                note.Dispose();
                 Assert.Equal("diary.dat", form.Text);
             }
             Assert.Equal(new string[] { path }, Directory.GetFiles(dir));
             Assert.True(DiariumData.Options.AutoLoadDataFile);
             Assert.Equal(path, new DiariumOptions().AutoLoadDataFileName);
 
-            // A new start opens the file by itself
+            // A new start opens the file by itself, and the note that was open
             DiariumData.Journal = new Journal();
+            DiariumData.Options.RestoreLastOpenedNotes = true;
             using (FormMain form = new FormMain())
             {
                 Assert.Equal("diary.dat", form.Text);
+                FormNote note = (FormNote)Assert.Single(form.noteForms);
+                Assert.Equal("open note", note.Text);
+                note.Dispose();
                 Assert.Equal("first day", form.editorView.TextBox.Text.TrimEnd('\n'));
                 form.calendar.SelectedDate = second;
                 Assert.Equal("second day", form.editorView.TextBox.Text.TrimEnd('\n'));

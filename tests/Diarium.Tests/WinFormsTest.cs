@@ -63,6 +63,20 @@ namespace Diarium.Tests
         }
 
         /// <summary>
+        /// The first control of the type inside the given one
+        /// </summary>
+        public static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = c as T ?? Find<T>(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Calls a protected event method, as the window's own message would
         /// </summary>
         public static void Raise(object target, string method, EventArgs e)
