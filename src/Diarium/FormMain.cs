@@ -29,6 +29,15 @@ namespace Diarium
 		internal System.Windows.Forms.MenuItem menuItemNotes;
 		private System.Windows.Forms.MenuItem menuItemNewNote;
 		private System.Windows.Forms.MenuItem menuItemNotesSep;
+		internal System.Windows.Forms.MenuItem menuItemDay;
+		internal System.Windows.Forms.MenuItem menuItemImportant;
+		internal System.Windows.Forms.MenuItem menuItemMark;
+		private System.Windows.Forms.MenuItem menuItemMarkNone;
+		private System.Windows.Forms.MenuItem menuItemMarkEllipse;
+		private System.Windows.Forms.MenuItem menuItemMarkEllipseFill;
+		private System.Windows.Forms.MenuItem menuItemMarkRect;
+		private System.Windows.Forms.MenuItem menuItemMarkRectFill;
+		private System.Windows.Forms.MenuItem menuItemMarkColor;
 		internal System.Windows.Forms.MenuItem menuItemCut;
 		internal System.Windows.Forms.MenuItem menuItemCopy;
 		private System.Windows.Forms.MenuItem menuItemPaste;
@@ -36,6 +45,7 @@ namespace Diarium
 		internal CalviTor.WXCalendar calendar;
 		internal Diarium.EditorViewWithToolbar editorView;
 		private System.Windows.Forms.ImageList imageListSmallPic;
+		internal Diarium.SmallTip smallTip;
 		private System.ComponentModel.IContainer components;
 
 		/// <summary>
@@ -97,6 +107,16 @@ namespace Diarium
 			this.menuItemNotes = new System.Windows.Forms.MenuItem();
 			this.menuItemNewNote = new System.Windows.Forms.MenuItem();
 			this.menuItemNotesSep = new System.Windows.Forms.MenuItem();
+			this.menuItemDay = new System.Windows.Forms.MenuItem();
+			this.menuItemImportant = new System.Windows.Forms.MenuItem();
+			this.menuItemMark = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkNone = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkEllipse = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkEllipseFill = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkRect = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkRectFill = new System.Windows.Forms.MenuItem();
+			this.menuItemMarkColor = new System.Windows.Forms.MenuItem();
+			this.smallTip = new Diarium.SmallTip();
 			this.menuItemCut = new System.Windows.Forms.MenuItem();
 			this.menuItemCopy = new System.Windows.Forms.MenuItem();
 			this.menuItemPaste = new System.Windows.Forms.MenuItem();
@@ -112,7 +132,8 @@ namespace Diarium
 			this.mainMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					 this.menuItemFile,
 																					 this.menuItemEdit,
-																					 this.menuItemNotes});
+																					 this.menuItemNotes,
+																					 this.menuItemDay});
 			// 
 			// menuItemFile
 			// 
@@ -207,6 +228,74 @@ namespace Diarium
 			this.menuItemNotesSep.Index = 1;
 			this.menuItemNotesSep.Text = "-";
 			// 
+			// menuItemDay
+			// 
+			this.menuItemDay.Index = 3;
+			this.menuItemDay.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						this.menuItemImportant,
+																						this.menuItemMark,
+																						this.menuItemMarkColor});
+			this.menuItemDay.Text = "&Day";
+			this.menuItemDay.Popup += new System.EventHandler(this.menuItemDay_Popup);
+			// 
+			// menuItemImportant
+			// 
+			this.menuItemImportant.Index = 0;
+			this.menuItemImportant.Text = "&Important";
+			this.menuItemImportant.Click += new System.EventHandler(this.menuItemImportant_Click);
+			// 
+			// menuItemMark
+			// 
+			this.menuItemMark.Index = 1;
+			this.menuItemMark.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						 this.menuItemMarkNone,
+																						 this.menuItemMarkEllipse,
+																						 this.menuItemMarkEllipseFill,
+																						 this.menuItemMarkRect,
+																						 this.menuItemMarkRectFill});
+			this.menuItemMark.Text = "&Mark";
+			// 
+			// menuItemMarkNone
+			// 
+			this.menuItemMarkNone.Index = 0;
+			this.menuItemMarkNone.RadioCheck = true;
+			this.menuItemMarkNone.Text = "&None";
+			this.menuItemMarkNone.Click += new System.EventHandler(this.menuItemMarkShape_Click);
+			// 
+			// menuItemMarkEllipse
+			// 
+			this.menuItemMarkEllipse.Index = 1;
+			this.menuItemMarkEllipse.RadioCheck = true;
+			this.menuItemMarkEllipse.Text = "&Ellipse";
+			this.menuItemMarkEllipse.Click += new System.EventHandler(this.menuItemMarkShape_Click);
+			// 
+			// menuItemMarkEllipseFill
+			// 
+			this.menuItemMarkEllipseFill.Index = 2;
+			this.menuItemMarkEllipseFill.RadioCheck = true;
+			this.menuItemMarkEllipseFill.Text = "&Filled Ellipse";
+			this.menuItemMarkEllipseFill.Click += new System.EventHandler(this.menuItemMarkShape_Click);
+			// 
+			// menuItemMarkRect
+			// 
+			this.menuItemMarkRect.Index = 3;
+			this.menuItemMarkRect.RadioCheck = true;
+			this.menuItemMarkRect.Text = "&Rectangle";
+			this.menuItemMarkRect.Click += new System.EventHandler(this.menuItemMarkShape_Click);
+			// 
+			// menuItemMarkRectFill
+			// 
+			this.menuItemMarkRectFill.Index = 4;
+			this.menuItemMarkRectFill.RadioCheck = true;
+			this.menuItemMarkRectFill.Text = "Filled Rec&tangle";
+			this.menuItemMarkRectFill.Click += new System.EventHandler(this.menuItemMarkShape_Click);
+			// 
+			// menuItemMarkColor
+			// 
+			this.menuItemMarkColor.Index = 2;
+			this.menuItemMarkColor.Text = "Mark &Colour...";
+			this.menuItemMarkColor.Click += new System.EventHandler(this.menuItemMarkColor_Click);
+			// 
 			// panelLeft
 			// 
 			this.panelLeft.Controls.AddRange(new System.Windows.Forms.Control[] {
@@ -223,6 +312,9 @@ namespace Diarium
 			this.calendar.Size = new System.Drawing.Size(210, 190);
 			this.calendar.TabIndex = 0;
 			this.calendar.OnSelectedDateChangeHandler += new CalviTor.WXCalendar.SelectedDateChangeEventHandler(this.calendar_OnSelectedDateChange);
+			this.calendar.OnGetDateFlagMarkHandler += new CalviTor.WXCalendar.GetDateFlagMarkEventHandler(this.calendar_OnGetDateFlagMark);
+			this.calendar.MouseMove += new System.Windows.Forms.MouseEventHandler(this.calendar_MouseMove);
+			this.calendar.MouseLeave += new System.EventHandler(this.calendar_MouseLeave);
 			// 
 			// editorView
 			// 
@@ -451,6 +543,96 @@ namespace Diarium
 		{
 			if (dataFileName != null)
 				SaveJournal(dataFileName);
+		}
+
+		/// <summary>
+		/// Tells the calendar how to draw a day: its entry, importance and mark, and its holiday
+		/// </summary>
+		internal void calendar_OnGetDateFlagMark(object sender, WXCalendar.GetDateFlagMarkEventArgs e)
+		{
+			DailyItem item = DiariumData.Journal[e.theDate];
+			if (item != null)
+			{
+				e.dateFlag = item.Important ? DateFlag.ImportantNote : DateFlag.Note;
+				e.markShape = item.DateMarkShape;
+				e.markColor = item.MarkColor;
+			}
+
+			HolidayItem holiday = DiariumData.Journal.GetDateHoliday(e.theDate);
+			if (holiday != null)
+				e.holidayText = holiday.Name;
+		}
+
+		/// <summary>
+		/// Shows the name of the holiday under the pointer
+		/// </summary>
+		private void calendar_MouseMove(object sender, MouseEventArgs e)
+		{
+			DateTime date;
+			HolidayItem holiday = null;
+			if (calendar.GetDateFromPosition(e.X, e.Y, out date))
+				holiday = DiariumData.Journal.GetDateHoliday(date);
+
+			string text = holiday == null ? "" : holiday.Name;
+			if (text != smallTip.TipText)
+				smallTip.TipText = text;
+			if (text != "")
+			{
+				smallTip.Location = calendar.PointToScreen(new Point(e.X + 12, e.Y + 16));
+				smallTip.Visible = true;
+			}
+		}
+
+		private void calendar_MouseLeave(object sender, EventArgs e)
+		{
+			smallTip.TipText = "";
+		}
+
+		/// <summary>
+		/// The selected day's entry, made when it has none
+		/// </summary>
+		private DailyItem SelectedDayItem()
+		{
+			DailyItem item = DiariumData.Journal[calendar.SelectedDate];
+			if (item == null)
+			{
+				item = new DailyItem();
+				DiariumData.Journal[calendar.SelectedDate] = item;
+			}
+			return item;
+		}
+
+		private void menuItemDay_Popup(object sender, System.EventArgs e)
+		{
+			DailyItem item = DiariumData.Journal[calendar.SelectedDate];
+			menuItemImportant.Checked = item != null && item.Important;
+			foreach (MenuItem mark in menuItemMark.MenuItems)
+				mark.Checked = (item == null ? DateMarkShape.None : item.DateMarkShape) == (DateMarkShape)mark.Index;
+		}
+
+		private void menuItemImportant_Click(object sender, System.EventArgs e)
+		{
+			DailyItem item = SelectedDayItem();
+			item.Important = !item.Important;
+			calendar.Invalidate();
+		}
+
+		private void menuItemMarkShape_Click(object sender, System.EventArgs e)
+		{
+			SelectedDayItem().DateMarkShape = (DateMarkShape)((MenuItem)sender).Index;
+			calendar.Invalidate();
+		}
+
+		private void menuItemMarkColor_Click(object sender, System.EventArgs e)
+		{
+			DailyItem item = SelectedDayItem();
+			ColorDialog dialog = new ColorDialog();
+			dialog.Color = item.MarkColor;
+			if (dialog.ShowDialog(this) == DialogResult.OK)
+			{
+				item.MarkColor = dialog.Color;
+				calendar.Invalidate();
+			}
 		}
 
 		private void ShowNote(NoteItem item, bool newItem)
