@@ -38,6 +38,8 @@ namespace Diarium
 		private System.Windows.Forms.MenuItem menuItemMarkRect;
 		private System.Windows.Forms.MenuItem menuItemMarkRectFill;
 		private System.Windows.Forms.MenuItem menuItemMarkColor;
+		private System.Windows.Forms.MenuItem menuItemHelp;
+		private System.Windows.Forms.MenuItem menuItemCheckUpdates;
 		internal System.Windows.Forms.MenuItem menuItemCut;
 		internal System.Windows.Forms.MenuItem menuItemCopy;
 		private System.Windows.Forms.MenuItem menuItemPaste;
@@ -116,6 +118,8 @@ namespace Diarium
 			this.menuItemMarkRect = new System.Windows.Forms.MenuItem();
 			this.menuItemMarkRectFill = new System.Windows.Forms.MenuItem();
 			this.menuItemMarkColor = new System.Windows.Forms.MenuItem();
+			this.menuItemHelp = new System.Windows.Forms.MenuItem();
+			this.menuItemCheckUpdates = new System.Windows.Forms.MenuItem();
 			this.smallTip = new Diarium.SmallTip();
 			this.menuItemCut = new System.Windows.Forms.MenuItem();
 			this.menuItemCopy = new System.Windows.Forms.MenuItem();
@@ -133,7 +137,8 @@ namespace Diarium
 																					 this.menuItemFile,
 																					 this.menuItemEdit,
 																					 this.menuItemNotes,
-																					 this.menuItemDay});
+																					 this.menuItemDay,
+																					 this.menuItemHelp});
 			// 
 			// menuItemFile
 			// 
@@ -295,6 +300,19 @@ namespace Diarium
 			this.menuItemMarkColor.Index = 2;
 			this.menuItemMarkColor.Text = "Mark &Colour...";
 			this.menuItemMarkColor.Click += new System.EventHandler(this.menuItemMarkColor_Click);
+			// 
+			// menuItemHelp
+			// 
+			this.menuItemHelp.Index = 4;
+			this.menuItemHelp.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																						 this.menuItemCheckUpdates});
+			this.menuItemHelp.Text = "&Help";
+			// 
+			// menuItemCheckUpdates
+			// 
+			this.menuItemCheckUpdates.Index = 0;
+			this.menuItemCheckUpdates.Text = "Check for &Updates...";
+			this.menuItemCheckUpdates.Click += new System.EventHandler(this.menuItemCheckUpdates_Click);
 			// 
 			// panelLeft
 			// 
@@ -633,6 +651,32 @@ namespace Diarium
 				item.MarkColor = dialog.Color;
 				calendar.Invalidate();
 			}
+		}
+
+		/// <summary>
+		/// Whether a version text names a newer version than the current one: the version
+		/// number decides, then the build number.
+		/// </summary>
+		internal static bool IsNewerVersion(string version, string current)
+		{
+			float number = Util.GetVersionNumber(version);
+			float currentNumber = Util.GetVersionNumber(current);
+			if (number != currentNumber)
+				return number > currentNumber;
+			return Util.GetBuildNumber(version) > Util.GetBuildNumber(current);
+		}
+
+		private void menuItemCheckUpdates_Click(object sender, System.EventArgs e)
+		{
+			string version = Util.GetVersionInfoFromWeb();
+			string message;
+			if (version == "")
+				message = "The update server could not be reached.";
+			else if (IsNewerVersion(version, Application.ProductVersion))
+				message = "Version " + version + " is available.";
+			else
+				message = "There is no newer version than " + Application.ProductVersion + ".";
+			MessageBox.Show(this, message, "Check for Updates", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		private void ShowNote(NoteItem item, bool newItem)

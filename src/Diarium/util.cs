@@ -449,7 +449,7 @@ namespace Diarium
 			{
 				string[] array1 = version.Split('.');
 
-				ret = Convert.ToInt32(array1[2]);
+				ret = Convert.ToInt32(array1[2].TrimStart('B'));
 			}
 			catch
 			{
