@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -53,8 +54,6 @@ namespace CalviTor
 			});
 		}
 
-		private static bool inChange = false;
-
 		private class FontRun
 		{
 			public int start;
@@ -68,13 +67,15 @@ namespace CalviTor
 		/// </summary>
 		private static void ChangeSelectionFont(IntPtr hWnd, Converter<Font, Font> change)
 		{
-			// Selecting each run raises SelectionChanged, whose handlers may call back here.
-			if (inChange)
-				return;
 			RichTextBox box = (RichTextBox)Control.FromHandle(hWnd);
 			int start = box.SelectionStart;
 			int length = box.SelectionLength;
-			inChange = true;
+			// Windows changes the font without a SelectionChanged. Selecting each run raises one
+			// here, so its handlers are taken out meanwhile: they would follow the runs' old fonts.
+			EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box, null);
+			object key = typeof(RichTextBox).GetField("SelectionChangedEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Delegate handlers = events[key];
+			events.RemoveHandler(key, handlers);
 			try
 			{
 				if (length == 0)
@@ -115,7 +116,7 @@ namespace CalviTor
 				FieldInfo kept = typeof(TextBoxBase).GetField("selection_length", BindingFlags.Instance | BindingFlags.NonPublic);
 				if (kept != null)
 					kept.SetValue(box, -1);
-				inChange = false;
+				events.AddHandler(key, handlers);
 			}
 		}
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 using CalviTor;
 
 namespace Diarium
@@ -202,7 +203,7 @@ namespace Diarium
 			this.comboBoxSize.TabIndex = 3;
 			this.comboBoxSize.Tag = "size";
 			this.comboBoxSize.Text = "comboBoxSize";
-			this.comboBoxSize.SelectedIndexChanged += new System.EventHandler(this.comboBoxSize_TextChanged);
+			this.comboBoxSize.TextChanged += new System.EventHandler(this.comboBoxSize_TextChanged);
 			// 
 			// comboBoxFont
 			// 
@@ -370,6 +371,15 @@ namespace Diarium
 			}
 		}
 
+		/// <summary>
+		/// Shows the RTF in the text box. Mono's RichTextBox reads the \par that closes the last
+		/// line as one more line break, so that \par is left out.
+		/// </summary>
+		public void LoadRtf(string rtf)
+		{
+			editView.Rtf = Regex.Replace(rtf, @"\\par\s*}\s*$", "}");
+		}
+
 		private void editView_SelectionChanged(object sender, System.EventArgs e)
 		{
 			// SelectionFont is null when the selection mixes fonts; the font controls then keep
@@ -471,7 +481,7 @@ namespace Diarium
 				// first and loaded back after the change.
 				string rtf = TextBox.Rtf;
 				TextBox.WordWrap = toolBarButtonWordWrap.Pushed;
-				TextBox.Rtf = rtf;
+				LoadRtf(rtf);
 				return;
 			}
 

@@ -429,7 +429,7 @@ namespace Diarium
 			if (item != null && item.Content != null)
 			{
 				item.Content.Seek(0, SeekOrigin.Begin);
-				editorView.TextBox.LoadFile(item.Content, RichTextBoxStreamType.RichText);
+				editorView.LoadRtf(new StreamReader(item.Content).ReadToEnd());
 			}
 			else
 			{
@@ -468,6 +468,7 @@ namespace Diarium
 			DiariumData.Journal = journal;
 			SetDataFileName(path);
 			ShowDay(calendar.SelectedDate);
+			calendar.Invalidate();
 
 			if (DiariumData.Options.RestoreLastOpenedNotes)
 			{
@@ -700,10 +701,13 @@ namespace Diarium
 		}
 
 		/// <summary>
-		/// Lists the journal's notes below New Note, by their subjects
+		/// Lists the journal's notes below New Note, by their subjects; an open note's subject is
+		/// its current first line
 		/// </summary>
 		private void menuItemNotes_Popup(object sender, System.EventArgs e)
 		{
+			foreach (FormNote note in noteForms)
+				note.Flush();
 			while (menuItemNotes.MenuItems.Count > 2)
 				menuItemNotes.MenuItems.RemoveAt(2);
 

@@ -48,8 +48,8 @@ namespace Diarium
 			{
 				// Rewind the stored stream, since it may sit at its end from an earlier save.
 				item.content.Seek(0, SeekOrigin.Begin);
-				editorView.TextBox.LoadFile(item.content, RichTextBoxStreamType.RichText);
-				// Mono's LoadFile raises no TextChanged, which sets the caption
+				editorView.LoadRtf(new StreamReader(item.content).ReadToEnd());
+				// Mono raises no TextChanged when RTF is loaded, which sets the caption
 				OnTextChanged(this, EventArgs.Empty);
 			}
 			else

@@ -24,7 +24,7 @@ namespace Diarium.Tests
                 // A day left without text gets no entry
                 form.calendar.SelectedDate = first;
                 Assert.False(DiariumData.Journal.DailyTable.ContainsKey(second));
-                Assert.Equal("first day", box.Text.TrimEnd('\n'));
+                Assert.Equal("first day", box.Text);
 
                 box.Clear();
                 form.calendar.SelectedDate = second;
@@ -47,6 +47,29 @@ namespace Diarium.Tests
                 box.Select(2, 0);
                 WinFormsTest.Raise(box, "OnSelectionChanged", EventArgs.Empty);
                 Assert.False(form.menuItemCut.Enabled || form.menuItemCopy.Enabled);
+            }
+        }
+
+        [Fact]
+        public void SizeTypedIntoTheSizeBoxApplies()
+        {
+            using (FormMain form = WinFormsTest.NewMainWindow())
+            {
+                form.Show();
+                RichTextBox box = form.editorView.TextBox;
+                box.Text = "some text";
+                box.Select(0, 1);
+                box.SelectionFont = new Font("DejaVu Serif", 10);
+                box.Select(0, 4);
+                ComboBox size = (ComboBox)form.editorView.Controls.Find("comboBoxSize", true)[0];
+                size.Text = "13";
+                // The box keeps the typed text while each font of the selection gets the size
+                Assert.Equal("13", size.Text);
+                Assert.Equal(13, FontAt(box, 0).Size);
+                Assert.Equal(13, FontAt(box, 3).Size);
+                Assert.NotEqual(13, FontAt(box, 4).Size);
+                size.Text = "big";
+                Assert.Equal(13, FontAt(box, 0).Size);
             }
         }
 

@@ -53,9 +53,9 @@ namespace Diarium.Tests
                 FormNote note = (FormNote)Assert.Single(form.noteForms);
                 Assert.Equal("open note", note.Text);
                 note.Dispose();
-                Assert.Equal("first day", form.editorView.TextBox.Text.TrimEnd('\n'));
+                Assert.Equal("first day", form.editorView.TextBox.Text);
                 form.calendar.SelectedDate = second;
-                Assert.Equal("second day", form.editorView.TextBox.Text.TrimEnd('\n'));
+                Assert.Equal("second day", form.editorView.TextBox.Text);
             }
         }
 

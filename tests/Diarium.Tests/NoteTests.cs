@@ -18,20 +18,22 @@ namespace Diarium.Tests
                 WinFormsTest.Find<RichTextBox>(note).Text = "Shopping\nmilk";
                 Assert.Equal("Shopping", note.Text);
 
+                // The menu lists the open note by its edited first line
+                WinFormsTest.Raise(form.menuItemNotes, "OnPopup", EventArgs.Empty);
+                Assert.Equal(3, form.menuItemNotes.MenuItems.Count);
+                Assert.Equal("Shopping", form.menuItemNotes.MenuItems[2].Text);
+
                 note.Close();
                 Assert.Empty(form.noteForms);
                 Assert.False(item.opened);
-                Assert.Equal("Shopping", item.subject);
 
                 WinFormsTest.Raise(form.menuItemNotes, "OnPopup", EventArgs.Empty);
-                Assert.Equal(3, form.menuItemNotes.MenuItems.Count);
                 MenuItem noteItem = form.menuItemNotes.MenuItems[2];
-                Assert.Equal("Shopping", noteItem.Text);
                 noteItem.PerformClick();
                 note = (FormNote)form.noteForms[0];
                 Assert.Same(item, note.NoteItem);
                 Assert.Equal("Shopping", note.Text);
-                Assert.Contains("milk", WinFormsTest.Find<RichTextBox>(note).Text);
+                Assert.Equal("Shopping\nmilk", WinFormsTest.Find<RichTextBox>(note).Text);
 
                 // An open note is brought to the front, not opened twice
                 noteItem.PerformClick();
