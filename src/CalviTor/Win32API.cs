@@ -43,6 +43,9 @@ namespace CalviTor
 
 		public static void SetRichTextSelectionFontSize(IntPtr hWnd, float size)
 		{
+			// No font has such a size: the selection stays as it is
+			if (size <= 0)
+				return;
 			ChangeSelectionFont(hWnd, delegate(Font f) { return new Font(f.FontFamily, size, f.Style); });
 		}
 

@@ -70,6 +70,8 @@ namespace Diarium.Tests
                 Assert.NotEqual(13, FontAt(box, 4).Size);
                 size.Text = "big";
                 Assert.Equal(13, FontAt(box, 0).Size);
+                size.Text = "0";
+                Assert.Equal(13, FontAt(box, 0).Size);
             }
         }
 
