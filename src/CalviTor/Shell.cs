@@ -59,6 +59,9 @@ namespace CalviTor
 			uint uFlags
 			);
 
+		[DllImport("User32.dll")]
+		private static extern bool DestroyIcon(IntPtr hIcon);
+
 		#region Constructor
 		/// <summary>
 		/// Constructor
@@ -110,9 +113,10 @@ namespace CalviTor
 				return null;
 			}
 
-			// Icon.FromHandle does not take ownership of the shell icon handle, so disposing this
-			// Icon does not release it.
-			Icon icon = Icon.FromHandle(shfileinfo.hIcon);
+			// Icon.FromHandle does not take ownership of the shell icon handle, so the icon is
+			// copied into one that owns its handle and the shell's handle is destroyed.
+			Icon icon = (Icon)Icon.FromHandle(shfileinfo.hIcon).Clone();
+			DestroyIcon(shfileinfo.hIcon);
                                         
 			return icon;
 		}

@@ -287,9 +287,10 @@ namespace CalviTor
 
                     selectedDate = value;
 
-                    // A different month shifts every cell, so the whole control is repainted.
-                    // Within the same month only the old and new cells are invalidated.
-                    if (selectedDate.Month != lastDate.Month)
+                    // A different month or year shifts every cell and the header, so the whole
+                    // control is repainted. Within the same month only the old and new cells are
+                    // invalidated.
+                    if (selectedDate.Month != lastDate.Month || selectedDate.Year != lastDate.Year)
                     {
                         Invalidate();
                         return;
@@ -390,20 +391,24 @@ namespace CalviTor
 
                 if (gdfmea.markShape == DateMarkShape.Ellipse)
                 {
-                    g.DrawEllipse(new Pen(gdfmea.markColor), rect);
+                    using (Pen pen = new Pen(gdfmea.markColor))
+                        g.DrawEllipse(pen, rect);
                 }
                 else if (gdfmea.markShape == DateMarkShape.EllipseFill)
                 {
-                    g.FillEllipse(new SolidBrush(gdfmea.markColor), rect);
+                    using (SolidBrush brush = new SolidBrush(gdfmea.markColor))
+                        g.FillEllipse(brush, rect);
                     invert = ColorNeedInvert(gdfmea.markColor);
                 }
                 else if (gdfmea.markShape == DateMarkShape.Rect)
                 {
-                    g.DrawRectangle(new Pen(gdfmea.markColor), rect);
+                    using (Pen pen = new Pen(gdfmea.markColor))
+                        g.DrawRectangle(pen, rect);
                 }
                 else if (gdfmea.markShape == DateMarkShape.RectFill)
                 {
-                    g.FillRectangle(new SolidBrush(gdfmea.markColor), rect);
+                    using (SolidBrush brush = new SolidBrush(gdfmea.markColor))
+                        g.FillRectangle(brush, rect);
                     invert = ColorNeedInvert(gdfmea.markColor);
                 }
             }

@@ -74,7 +74,8 @@ namespace CalviTor
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
             Graphics g = e.Graphics;
-            g.FillRectangle(new SolidBrush(e.BackColor), e.Bounds);
+            using (SolidBrush backBrush = new SolidBrush(e.BackColor))
+                g.FillRectangle(backBrush, e.Bounds);
             // Index -1 happens when there is no item, for example an empty edit area. Only the
             // background is cleared then.
             if (e.Index == -1)
@@ -85,7 +86,8 @@ namespace CalviTor
             Rectangle rectItem = new Rectangle(e.Bounds.Location, e.Bounds.Size);
             rectItem.Inflate(-3, -3);
 
-            g.FillRectangle(new SolidBrush((Color)base.Items[e.Index]), rectItem);
+            using (SolidBrush colorBrush = new SolidBrush((Color)base.Items[e.Index]))
+                g.FillRectangle(colorBrush, rectItem);
         }
     }
 }

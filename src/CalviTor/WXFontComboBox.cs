@@ -63,7 +63,8 @@ namespace CalviTor
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
             Graphics g = e.Graphics;
-            g.FillRectangle(new SolidBrush(e.BackColor), e.Bounds);
+            using (SolidBrush backBrush = new SolidBrush(e.BackColor))
+                g.FillRectangle(backBrush, e.Bounds);
             int index = e.Index;
             if (index == -1)
             {
@@ -78,7 +79,8 @@ namespace CalviTor
                 fontList[index] = new System.Drawing.Font(strText, e.Bounds.Height - 2, GraphicsUnit.Pixel);
             }
             Font theFont = (Font)fontList[index];
-            g.DrawString(strText, theFont, new SolidBrush(e.ForeColor), e.Bounds);
+            using (SolidBrush textBrush = new SolidBrush(e.ForeColor))
+                g.DrawString(strText, theFont, textBrush, e.Bounds);
         }
     }
 }

@@ -51,8 +51,9 @@ namespace Diarium
 				Util.ShowError("EditorViewWithToolbar InitializeComponent error " + e);
 			}
 
-			// In the designer the runtime setup below is skipped.
-			if( DesignMode )
+			// In the designer the runtime setup below is skipped. DesignMode is always false in a
+			// constructor, since the designer sets the Site later.
+			if( LicenseManager.UsageMode == LicenseUsageMode.Designtime )
 				return;  
 
 			try
@@ -509,6 +510,7 @@ namespace Diarium
 						Bitmap bmp = new Bitmap(filename);
 						Clipboard.SetDataObject(bmp);
 						TextBox.Paste();
+						bmp.Dispose();
 					}
 					catch
 					{
@@ -537,8 +539,10 @@ namespace Diarium
 			Bitmap image = new Bitmap(FormMain.mainForm.ImageListSmallPic.ImageSize.Width, 
 				FormMain.mainForm.ImageListSmallPic.ImageSize.Height);
 			Graphics g = Graphics.FromImage(image);
-			g.FillRectangle(new System.Drawing.SolidBrush(TextBox.BackColor),0,0,
+			System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(TextBox.BackColor);
+			g.FillRectangle(brush,0,0,
 				FormMain.mainForm.ImageListSmallPic.ImageSize.Width,FormMain.mainForm.ImageListSmallPic.ImageSize.Height);
+			brush.Dispose();
 			g.DrawImageUnscaled(FormMain.mainForm.ImageListSmallPic.Images[imageIndex],0,0);
 
 			// Same clipboard swap as picture insertion: keep the old contents, paste the bitmap,
@@ -561,6 +565,7 @@ namespace Diarium
 			catch
 			{}
 			g.Dispose();
+			image.Dispose();
 		}
 
 		// font handling

@@ -79,7 +79,7 @@ namespace Diarium
 			
 			item.opened = true;
 		
-			// Starting size for the resize frame drawn on the first drag.
+			// Starting size for the resize frame; each press on the grip takes the size again.
 			frmHeight = ClientRectangle.Height;
 			frmWidth = ClientRectangle.Width;
 		}
@@ -379,7 +379,7 @@ namespace Diarium
 		public int NoteOpacity
 		{
 			// Opacity 0.0 to 1.0 is shown as a whole percent, 0 to 100.
-			get { return (int)(Opacity * 100); }
+			get { return (int)Math.Round(Opacity * 100); }
 			set { Opacity = (double)value / 100.0; }
 		}
 
@@ -493,8 +493,9 @@ namespace Diarium
 		
 		private void pictureBoxResize_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			// The frame starts at the size recorded when the form was built or at the end of the
-			// last drag, not at Width and Height read now.
+			// The frame starts at the note's size now, which a click without a drag keeps.
+			frmWidth = this.Width;
+			frmHeight = this.Height;
 			frmRectangle.Location = new Point(this.Left, this.Top);
 			frmRectangle.Size = new Size(frmWidth, frmHeight);
 			ControlPaint.DrawReversibleFrame(frmRectangle, Color.Empty, FrameStyle.Thick);
@@ -654,6 +655,7 @@ namespace Diarium
 						
 				NoteOpacity = frmConfig.tbOpacity.Value;
 			}
+			frmConfig.Dispose();
 		}
 		#endregion
 	}

@@ -13,7 +13,7 @@ namespace Diarium
         private HolidayItemType type;
         private int month;
         private int day;            // day of the month (Regular)
-        private int occurrence;     // 1 = first, 2 = second ... (Week)
+        private int occurrence;     // 1 = first, 2 = second ..., 5 = last (Week)
         private DayOfWeek dayOfWeek;
 
         public HolidayItem(string name, int month, int day)
@@ -65,7 +65,9 @@ namespace Diarium
             if (type == HolidayItemType.Week)
             {
                 DateTime first = new DateTime(year, month, 1);
-                return first.AddDays(((int)dayOfWeek - (int)first.DayOfWeek + 7) % 7 + (occurrence - 1) * 7);
+                DateTime nth = first.AddDays(((int)dayOfWeek - (int)first.DayOfWeek + 7) % 7 + (occurrence - 1) * 7);
+                // A 5th weekday that runs into the next month means the last one
+                return nth.Month == month ? nth : nth.AddDays(-7);
             }
             return new DateTime(year, month, day);
         }

@@ -141,20 +141,20 @@ namespace Diarium
             holidayList.Add(new HolidayItem("New Year's Day", 1, 1));
             holidayList.Add(new HolidayItem("Lincoln's Birthday", 2, 12));
             holidayList.Add(new HolidayItem("Valentine's Day", 2, 14));
-            holidayList.Add(new HolidayItem("Washington's Birthday", 2, 18));
+            holidayList.Add(new HolidayItem("Washington's Birthday", 2, 3, DayOfWeek.Monday));
             holidayList.Add(new HolidayItem("Saint Patrick's Day", 3, 17));
             holidayList.Add(new HolidayItem("Fool's Day", 4, 1));
             // The three-argument form gives a fixed month and day; this four-argument form is read
             // here as month 5, occurrence 2, on Sunday.
             holidayList.Add(new HolidayItem("Mother's Day", 5, 2, DayOfWeek.Sunday));
-            holidayList.Add(new HolidayItem("Memorial Day", 5, 26));
+            holidayList.Add(new HolidayItem("Memorial Day", 5, 5, DayOfWeek.Monday));
             holidayList.Add(new HolidayItem("Flag Day", 6, 14));
 			holidayList.Add(new HolidayItem("Father's Day", 6, 3, DayOfWeek.Sunday));
             holidayList.Add(new HolidayItem("Independence Day", 7, 4));
-            holidayList.Add(new HolidayItem("Labor Day", 9, 1));
+            holidayList.Add(new HolidayItem("Labor Day", 9, 1, DayOfWeek.Monday));
             holidayList.Add(new HolidayItem("Columbus Day", 10, 12));
             holidayList.Add(new HolidayItem("Halloween", 10, 31));
-            holidayList.Add(new HolidayItem("Thanksgiving Day", 11, 27));
+            holidayList.Add(new HolidayItem("Thanksgiving Day", 11, 4, DayOfWeek.Thursday));
             holidayList.Add(new HolidayItem("Christmas", 12, 25));
             holidayList.Add(new HolidayItem(true));
         }

@@ -115,8 +115,10 @@ namespace Diarium
 
 			// Text is drawn at the border offset, matching the padding added when the size was
 			// computed.
-			g.DrawString( tipText, Font, new SolidBrush( ForeColor ),
+			SolidBrush brush = new SolidBrush( ForeColor );
+			g.DrawString( tipText, Font, brush,
 				BorderSizeX, BorderSizeY );
+			brush.Dispose();
 		}
 	}
 }

@@ -391,13 +391,14 @@ namespace Diarium
 
 		public static string GetVersionInfoFromWeb()
 		{
+			HttpWebResponse response = null;
 			try
 			{
 				
 				Uri uri = new Uri("http://updates.example/diarium/files/version.txt");
 				HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(uri);
 				req.UserAgent = "Diarium";
-				HttpWebResponse response = (HttpWebResponse)req.GetResponse();
+				response = (HttpWebResponse)req.GetResponse();
 				
 				//retrieve text from it
 				Stream stream = response.GetResponseStream();
@@ -411,8 +412,10 @@ namespace Diarium
 			}
 			catch
 			{
-				// Any network or read failure gives an empty string, which GetVersionNumber turns
-				// into 0.
+				// Any network or read failure closes the response and gives an empty string, which
+				// GetVersionNumber turns into 0.
+				if (response != null)
+					response.Close();
 				return "";
 			}
 		}

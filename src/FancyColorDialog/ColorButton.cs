@@ -68,16 +68,20 @@ namespace FancyColorDialog
 			g.DrawLine(p,p1,p2);
 
 			//draw left border line
+			p.Dispose();
 			p = new Pen(SystemColors.ControlDark);
 			p1 = new Point(r.Width-12,4);
 			p2 = new Point (r.Width-12,r.Height-5);
 			g.DrawLine(p,p1,p2);
 
 			//draw right border line
+			p.Dispose();
 			p = new Pen(SystemColors.ControlLightLight);
 			p1 = new Point(r.Width-11,4);
 			p2 = new Point(r.Width-11,r.Height-5);
 			g.DrawLine(p,p1,p2);
+			p.Dispose();
+			b.Dispose();
 		}
 		
 	}

@@ -71,6 +71,15 @@ namespace Diarium.Tests
                 Assert.Equal("Christmas", form.smallTip.TipText);
                 WinFormsTest.Raise(form.calendar, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, other.X, other.Y, 0));
                 Assert.False(form.smallTip.Visible);
+
+                // The same day of another year repaints the whole calendar, header included
+                Rectangle repainted = Rectangle.Empty;
+                form.calendar.Invalidated += delegate(object sender, InvalidateEventArgs e)
+                {
+                    repainted = Rectangle.Union(repainted, e.InvalidRect);
+                };
+                form.calendar.SelectedDate = new DateTime(2025, 12, 14);
+                Assert.Equal(form.calendar.ClientRectangle, repainted);
             }
         }
     }

@@ -21,6 +21,13 @@ namespace Diarium.Tests
             Assert.Equal("Easter Sunday", journal.GetDateHoliday(new DateTime(2026, 4, 5)).Name);
             Assert.Equal("Easter Sunday", journal.GetDateHoliday(new DateTime(2027, 3, 28)).Name);
             Assert.Null(journal.GetDateHoliday(new DateTime(2027, 4, 5)));
+            // Weekday holidays move with the year: the last Monday of May, the 1st Monday of
+            // September, the 4th Thursday of November
+            Assert.Equal("Memorial Day", journal.GetDateHoliday(new DateTime(2026, 5, 25)).Name);
+            Assert.Equal("Memorial Day", journal.GetDateHoliday(new DateTime(2027, 5, 31)).Name);
+            Assert.Equal("Labor Day", journal.GetDateHoliday(new DateTime(2026, 9, 7)).Name);
+            Assert.Equal("Thanksgiving Day", journal.GetDateHoliday(new DateTime(2026, 11, 26)).Name);
+            Assert.Null(journal.GetDateHoliday(new DateTime(2026, 11, 27)));
         }
 
         [Fact]

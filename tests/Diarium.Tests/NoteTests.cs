@@ -64,6 +64,13 @@ namespace Diarium.Tests
                 Assert.True(note.Height < 100);
                 note.NoteTitleOnly = false;
                 Assert.Equal(250, note.Height);
+
+                // A click on the corner grip without a drag keeps the unfolded size
+                PictureBox grip = WinFormsTest.Find<PictureBox>(note);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+                WinFormsTest.Raise(grip, "OnMouseDown", click);
+                WinFormsTest.Raise(grip, "OnMouseUp", click);
+                Assert.Equal(250, note.Height);
             }
         }
     }
