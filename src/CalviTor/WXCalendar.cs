@@ -448,7 +448,7 @@ namespace CalviTor
             string[] dayOfWeek = { "Sun", "Mon", "Tue", "Wed", "Thu", "Fri", "Sat" };
             for (int i = 0; i < dayOfWeek.Length; i++)
             {
-                RectangleF rectF = new RectangleF((float)(i * GridWidth), (float)HeaderHeight, (float)(GridWidth), (float)(GridHeight));
+                RectangleF rectF = new RectangleF(i * GridWidth, HeaderHeight, GridWidth, GridHeight);
 
                 font = new System.Drawing.Font(Font, Font.Style);
                 // The weekday names are drawn in the title background colour, to tie them to the
@@ -472,7 +472,7 @@ namespace CalviTor
             }
 
             DateTime thisMonthBegin = new DateTime(theYear, theMonth, 1);
-            int theDayOfWeekA = (int)thisMonthBegin.DayOfWeek;
+            int theBeginDayOfWeek = (int)thisMonthBegin.DayOfWeek;
 
             // From here theMonth is the 0-based index of the shown month. Later code adds 1 to
             // turn it back into a DateTime month.
@@ -494,7 +494,7 @@ namespace CalviTor
             // Days of the previous month needed to fill the first row. For example, a month
             // starting on Wednesday (3) after a 30-day month begins at 30-3+1 = 28, so 28, 29 and
             // 30 fill columns 0 to 2.
-            int startDayShowInLeft = lastDayOfLastMonth - theDayOfWeekA + 1;
+            int startDayShowInLeft = lastDayOfLastMonth - theBeginDayOfWeek + 1;
 
             // When the month starts on Sunday, no leading days would show, so a whole week of the
             // previous month fills row 1 and this month starts on row 2.
@@ -523,7 +523,7 @@ namespace CalviTor
                 }
 
                 Rectangle rect = GetDayGridRect(theCol, theRow - 1);
-                string theText = i.ToString().Trim();
+                string theText = i.ToString();
 
                 bool hasNote = false;
 
@@ -573,12 +573,12 @@ namespace CalviTor
 
 
             theRow = 1;
-            theCol = theDayOfWeekA;
-            int theDay2 = 1;
+            theCol = theBeginDayOfWeek;
+            int theDayNumber = 1;
 
             // This matches the Sunday case above: the leading row was filled with the previous
             // month.
-            if (theDayOfWeekA == 0)
+            if (theBeginDayOfWeek == 0)
             {
                 theRow = 2;
             }
@@ -587,7 +587,7 @@ namespace CalviTor
             {
                 Brush theBrush = textBrush;
 
-                DateTime dayItem = new DateTime(theYear, theMonth + 1, theDay2);
+                DateTime dayItem = new DateTime(theYear, theMonth + 1, theDayNumber);
                 dayGrid[theCol, theRow - 1] = dayItem;
 
                 bool back = DrawMarkBackground(g, theCol, theRow);
@@ -597,7 +597,7 @@ namespace CalviTor
                 }
 
                 Rectangle rect = GetDayGridRect(theCol, theRow - 1);
-                string theText = theDay2.ToString().Trim();
+                string theText = theDayNumber.ToString();
 
                 bool hasNote = false;
 
@@ -638,7 +638,7 @@ namespace CalviTor
 
                 // Only the shown month highlights the selected day, with a faint 32-alpha wash of
                 // the text colour.
-                if (theDay2 == theDay)
+                if (theDayNumber == theDay)
                 {
                     int padX = 6;
                     int padY = 2;
@@ -647,7 +647,7 @@ namespace CalviTor
                     g.FillRectangle(new SolidBrush(dtInvCol), rect);
                 }
 
-                theDay2++;
+                theDayNumber++;
                 theCol++;
 
                 if (theCol == 7)
@@ -656,7 +656,7 @@ namespace CalviTor
                     theRow++;
                 }
             }
-            while (theDay2 <= theDaysOfMonth[theMonth]);
+            while (theDayNumber <= theDaysOfMonth[theMonth]);
 
             // 右部最近的一个月
             int theMonthOfNextMonth = theMonth + 1;
@@ -666,13 +666,13 @@ namespace CalviTor
                 theMonthOfNextMonth = 0;
                 theYearOfNextMonth++;
             }
-            theDay2 = 1;
+            theDayNumber = 1;
             // Fills the rest of row 6 and any empty row with the next month, so all 42 cells get a
             // date.
             while (theRow <= 6 && theCol <= 7)
             {
                 Brush theBrush = trailingTextBrush;
-                DateTime dayItem = new DateTime(theYearOfNextMonth, theMonthOfNextMonth + 1, theDay2);
+                DateTime dayItem = new DateTime(theYearOfNextMonth, theMonthOfNextMonth + 1, theDayNumber);
                 dayGrid[theCol, theRow - 1] = dayItem;
                 bool back = DrawMarkBackground(g, theCol, theRow);
                 if (back == true)
@@ -681,7 +681,7 @@ namespace CalviTor
                 }
 
                 Rectangle rect = GetDayGridRect(theCol, theRow - 1);
-                string theText = theDay2.ToString().Trim();
+                string theText = theDayNumber.ToString();
 
                 bool hasNote = false;
 
@@ -726,7 +726,7 @@ namespace CalviTor
                     theCol = 0;
                     theRow++;
                 }
-                theDay2++;
+                theDayNumber++;
             }
 
             // The band under the grid. GetTodayRect hit-tests the same area, so both must keep
@@ -861,13 +861,13 @@ namespace CalviTor
         {
             // The first index runs over the 7 columns and the second over the 6 rows, matching
             // dayGrid[column, row].
-            for (int row = 0; row < 7; row++)
+            for (int col = 0; col < 7; col++)
             {
-                for (int col = 0; col < 6; col++)
+                for (int row = 0; row < 6; row++)
                 {
-                    if (dayGrid[row, col] == theDate)
+                    if (dayGrid[col, row] == theDate)
                     {
-                        Invalidate(GetDayGridRect(row, col));
+                        Invalidate(GetDayGridRect(col, row));
                     }
                 }
             }
@@ -876,8 +876,7 @@ namespace CalviTor
         private Rectangle GetDayGridRect(int col, int row)
         {
             // Row 0 lies one GridHeight below the header, under the weekday band.
-            Rectangle rct = new Rectangle(col * GridWidth, (row + 1) * GridHeight + HeaderHeight, GridWidth, GridHeight);
-            return rct;
+            return new Rectangle(col * GridWidth, (row + 1) * GridHeight + HeaderHeight, GridWidth, GridHeight);
         }
 
         private Point TestDayGrid(int x, int y)
@@ -935,8 +934,7 @@ namespace CalviTor
             const int padX = 3;
             // Narrower than the painted cell by 3 pixels on each side, so clicks near a border
             // select nothing.
-            Rectangle rct = new Rectangle(Col * GridWidth + padX, (Row + 1) * GridHeight + HeaderHeight, GridWidth - 2 * padX, GridHeight);
-            return rct;
+            return new Rectangle(Col * GridWidth + padX, (Row + 1) * GridHeight + HeaderHeight, GridWidth - 2 * padX, GridHeight);
         }
 
         private Point TestSmallDayGrid(int x, int y)
@@ -956,8 +954,7 @@ namespace CalviTor
 
         private Rectangle GetTodayRect()
         {
-            Rectangle rct = new Rectangle(0, HeaderHeight + GridHeight * 7, Width, GridHeight);
-            return rct;
+            return new Rectangle(0, HeaderHeight + GridHeight * 7, Width, GridHeight);
         }
 
         private bool TestTodayRect(int x, int y)
