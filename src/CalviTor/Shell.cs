@@ -106,7 +106,7 @@ namespace CalviTor
 			// Returns the display name and handle to the icon image for the file system object.
 			// When it returns zero, this indicates an error
 			if(SHGetFileInfo(fullpath, FILE_ATTRIBUTE_NORMAL, ref shfileinfo,
-				(int)Marshal.SizeOf(shfileinfo), uflags) == 0)
+				Marshal.SizeOf(shfileinfo), uflags) == 0)
 			{
 				// A zero return means the shell gave no information, so callers must handle a null
 				// icon.

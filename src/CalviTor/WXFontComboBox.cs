@@ -28,7 +28,6 @@ namespace CalviTor
                 // fontList runs parallel to Items, one slot per entry in the same order. Every
                 // Items change must keep the two lists aligned.
                 fontList = new ArrayList();
-                fontList.Clear();
                 base.Items.Clear();
 
 

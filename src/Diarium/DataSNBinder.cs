@@ -5,7 +5,7 @@ namespace Diarium
 {
     public class DataSNBinder : System.Runtime.Serialization.SerializationBinder
     {
-        public override System.Type BindToType(string assemblerName, string typeName)
+        public override System.Type BindToType(string assemblyName, string typeName)
         {
             return Type.GetType(typeName);
         }

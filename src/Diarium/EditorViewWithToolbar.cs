@@ -71,7 +71,7 @@ namespace Diarium
 					// inSelChange stops comboBoxSize_TextChanged from applying a size back to the
 					// text while the toolbar is only being filled from the current font.
 					this.inSelChange = true;
-					comboBoxFont.Text = font.FontFamily.GetName(0).ToString();
+					comboBoxFont.Text = font.FontFamily.GetName(0);
 					comboBoxSize.Text = Convert.ToString(font.Size);
 					comboBoxColor.Text = editView.ForeColor.ToString();
 
@@ -391,7 +391,7 @@ namespace Diarium
 				// While the toolbar follows the selection, inSelChange keeps the size handler from
 				// writing that size back to the selection.
 				inSelChange = true;
-				comboBoxFont.Text = font.FontFamily.GetName(0).ToString();
+				comboBoxFont.Text = font.FontFamily.GetName(0);
 				comboBoxSize.Text = Convert.ToString(font.Size);
 				comboBoxColor.Text = editView.SelectionColor.ToString();
 

@@ -713,8 +713,7 @@ namespace Diarium
 
 			foreach (NoteItem item in DiariumData.Journal.NoteList)
 			{
-				NoteItem note = item;
-				menuItemNotes.MenuItems.Add(item.subject, delegate { OpenNote(note); });
+				menuItemNotes.MenuItems.Add(item.subject, delegate { OpenNote(item); });
 			}
 		}
 

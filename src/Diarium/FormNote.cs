@@ -99,8 +99,6 @@ namespace Diarium
 			base.Dispose( disposing );
 		}
 
-		#region CODE
-
 		#region Windows Form Designer generated code
 		/// <summary>
 		/// Required method for Designer support - do not modify
@@ -380,7 +378,7 @@ namespace Diarium
 		{
 			// Opacity 0.0 to 1.0 is shown as a whole percent, 0 to 100.
 			get { return (int)Math.Round(Opacity * 100); }
-			set { Opacity = (double)value / 100.0; }
+			set { Opacity = value / 100.0; }
 		}
 
 		private void InitTitleButtons()
@@ -657,6 +655,5 @@ namespace Diarium
 			}
 			frmConfig.Dispose();
 		}
-		#endregion
 	}
 }

@@ -18,7 +18,7 @@ namespace Diarium
         private ArrayList importantDateList = new ArrayList();  // ImportantDateItem type
         private ArrayList holidayList = new ArrayList();    // HolidayItem type
         private ArrayList noteList = new ArrayList();   // NoteItem type
-        private ArrayList reoccurTasks = new ArrayList();   // TaksInfo type
+        private ArrayList reoccurTasks = new ArrayList();   // TaskInfo type
 
         public Journal()
         {

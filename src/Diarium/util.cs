@@ -334,7 +334,6 @@ namespace Diarium
 			//check = true: return null when an unmatched couple is found
 
 			ArrayList ret = new ArrayList();
-			ret.Clear();
 
 			int iFrom = text.IndexOf("*#");
 			while(iFrom != -1)
@@ -427,10 +426,10 @@ namespace Diarium
 
 			try
 			{
-				string[] array1 = version.Split('.');
+				string[] parts = version.Split('.');
 
-				int major = Convert.ToInt32(array1[0]);
-				int minor = Convert.ToInt32(array1[1]);
+				int major = Convert.ToInt32(parts[0]);
+				int minor = Convert.ToInt32(parts[1]);
 				// Minor is read as hundredths. For example, "1.12.B113" gives 1 + 12/100 = 1.12.
 				ret = major + minor/100.0f;
 			}
@@ -450,9 +449,9 @@ namespace Diarium
 
 			try
 			{
-				string[] array1 = version.Split('.');
+				string[] parts = version.Split('.');
 
-				ret = Convert.ToInt32(array1[2].TrimStart('B'));
+				ret = Convert.ToInt32(parts[2].TrimStart('B'));
 			}
 			catch
 			{

@@ -42,8 +42,7 @@ namespace FancyColorDialog
 		}
 		private void ButtonPaint(object sender, PaintEventArgs e) 
 		{
-			Graphics g;
-			g = e.Graphics;
+			Graphics g = e.Graphics;
 			Rectangle r = this.ClientRectangle;
 			byte diff = 4;
 			byte arrowSize = 15;
