@@ -78,10 +78,6 @@ namespace Diarium
 			this.NoteOpacity = item.opacity;
 			
 			item.opened = true;
-		
-			// Starting size for the resize frame; each press on the grip takes the size again.
-			frmHeight = ClientRectangle.Height;
-			frmWidth = ClientRectangle.Width;
 		}
 
 		/// <summary>
